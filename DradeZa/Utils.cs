@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using System.Media;
 using System.Windows.Forms;
 
 namespace DradeZa
@@ -110,21 +109,24 @@ namespace DradeZa
             return focused;
         }
 
+        /// <summary>
+        /// Звуковой сигнал: тон и длительность по типу
+        /// </summary>
         public static void Beep(BeepType beepType)
         {
             switch (beepType)
             {
                 case BeepType.Correct:
-                    SystemSounds.Asterisk.Play();
+                    Console.Beep(1500, 100);
                     break;
                 case BeepType.Success:
-                    SystemSounds.Exclamation.Play();
+                    Console.Beep(2000, 150);
                     break;
                 case BeepType.Error:
-                    SystemSounds.Hand.Play();
+                    Console.Beep(400, 300);
                     break;
                 default:
-                    SystemSounds.Beep.Play();
+                    Console.Beep(1000, 50);
                     break;
             }
         }

@@ -23,7 +23,7 @@ namespace Tests
             server.Start();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             server.Stop();
         }

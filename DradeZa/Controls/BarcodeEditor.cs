@@ -67,9 +67,14 @@ namespace DradeZa.Controls
             Controls.AddRange(new Control[] { labelOffering, textBoxBarcode, textBoxQuantifier, buttonAdd, listView, buttonSave, buttonClose });
         }
 
-        /// <summary>
-        /// Видимость редактора
-        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
+            if (Parent != null)
+                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
+        }
+
         public bool IsVisible
         {
             get
@@ -112,6 +117,8 @@ namespace DradeZa.Controls
                 Size = ParentArea();
                 Visible = true;
                 BringToFront();
+                listView.BeginUpdate();
+                listView.EndUpdate();
                 textBoxBarcode.Focus();
             });
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -39,16 +40,20 @@ namespace DradeZa.Controls
             listView.FullRowSelect = true;
             listView.HideSelection = false;
             listView.MultiSelect = false;
-            listView.HeaderStyle = ColumnHeaderStyle.Nonclickable;
             listView.KeyDown += listView_KeyDown;
             listView.Resize += delegate { SetColumnWidths(); };
             Controls.Add(listView);
             Controls.Add(labelTitle);
         }
 
-        /// <summary>
-        /// Заголовок списка
-        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
+            if (Parent != null)
+                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
+        }
+
         public string Title
         {
             get { return Utils.GetText(labelTitle); }
@@ -200,7 +205,10 @@ namespace DradeZa.Controls
         {
             Visible = true;
             BringToFront();
+            // EndUpdate возвращает заголовки столбцов после скрытия (Mono)
+            listView.BeginUpdate();
             SetColumnWidths();
+            listView.EndUpdate();
             listView.Focus();
             SelectFirstRow();
         }
@@ -245,13 +253,14 @@ namespace DradeZa.Controls
                         return;
                     int index = listView.SelectedIndices[0];
                     string id = listView.Items[index].Text;
+                    // Закрытие до выбора: выбор может открыть следующий список
                     HideControl();
+                    if (onClose != null)
+                        onClose();
                     if (onSelectId != null)
                         onSelectId(id);
                     if (onSelectIndex != null)
                         onSelectIndex(index);
-                    if (onClose != null)
-                        onClose();
                     break;
 
                 case Keys.Escape:

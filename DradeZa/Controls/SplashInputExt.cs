@@ -38,6 +38,14 @@ namespace DradeZa.Controls
             Controls.AddRange(new Control[] { textBox, labelDescription, labelTitle });
         }
 
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
+            if (Parent != null)
+                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
+        }
+
         public string Title
         {
             get { return Utils.GetText(labelTitle); }
@@ -61,7 +69,7 @@ namespace DradeZa.Controls
                 descriptionLines = value;
                 Utils.Invoke(this, delegate
                 {
-                    labelDescription.Height = value * labelDescription.Font.Height;
+                    labelDescription.Height = value * TextRenderer.MeasureText("Ж", Font).Height;
                     labelDescription.Visible = value > 0;
                     Height = Padding.Vertical + labelTitle.Height + labelDescription.Height + textBox.Height;
                 });

@@ -135,6 +135,8 @@ namespace WarehouseServer
             }
             var bytes = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
             context.Response.ContentType = "application/json; charset=utf-8";
+            // One connection a request: no kept-alive connection outlives a restarted stand-in
+            context.Response.KeepAlive = false;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }
