@@ -189,20 +189,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TaskLoadsByScanAndUnknownNumberIsWarned()
+        public void UnknownNumberIsWarnedAndScannedTaskLoads()
         {
+            Type(Part("textBoxTaskNumber"), "9999");
+            Key("textBoxTaskNumber", Keys.Return);
+            Wait(() => Text("textBoxDescription").StartsWith("Задание не найдено"));
+            Assert.Equal("", Text("textBoxTaskNumber"));
+
             Load("1001");
             Assert.Equal("ООО Ромашка", Text("labelAccount"));
             Assert.Equal("Отгрузка по счёту: СЧ-501", Utils.GetText(form));
             Assert.Equal("П-01", Text("labelCustomerSlot"));
             Assert.True(Part("textBoxOfferingCode").Enabled);
-
-            Key("textBoxTaskNumber", Keys.Escape);
-            Wait(() => Processor.StoreTask == null && Part("textBoxTaskNumber").Enabled);
-            Type(Part("textBoxTaskNumber"), "9999");
-            Key("textBoxTaskNumber", Keys.Return);
-            Wait(() => Text("textBoxDescription").StartsWith("Задание не найдено"));
-            Assert.Equal("", Text("textBoxTaskNumber"));
         }
 
         [Fact]
@@ -318,7 +316,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EscapeClearsTheTaskThenAsksToExit()
+        public void EscapeClearsTheProductThenAsksToExit()
         {
             var colors = new List<Color>();
             form.BackColorChanged += delegate { colors.Add(form.BackColor); };
@@ -328,12 +326,14 @@ namespace Tests
             Assert.Contains(Color.Red, colors);
             Wait(() => form.BackColor != Color.Red);
 
-            Key("textBoxTaskNumber", Keys.F1);
+            scanner.Lines.Add("4600000000011");
+            Wait(() => Processor.Offering != null && Text("textBoxOfferingCode") != "");
+            Key("textBoxOfferingCode", Keys.Escape);
+            Wait(() => Text("textBoxOfferingCode") == "");
+            Assert.Null(Processor.Offering);
+            Key("textBoxOfferingCode", Keys.F1);
             Assert.Contains("F1 - Справка", Answer("Ok"));
-            Key("textBoxTaskNumber", Keys.Escape);
-            Wait(() => Text("textBoxTaskNumber") == "");
-            Assert.Null(Processor.StoreTask);
-            Key("textBoxTaskNumber", Keys.Escape);
+            Key("textBoxOfferingCode", Keys.Escape);
             Assert.Contains("Вы действительно желаете выйти?", Answer("Yes"));
             Assert.True(closed.WaitOne(5000));
         }
