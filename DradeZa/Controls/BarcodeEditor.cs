@@ -9,7 +9,7 @@ namespace DradeZa.Controls
     /// <summary>
     /// Редактор штрих-кодов продукта
     /// </summary>
-    public class BarcodeEditor : UserControl
+    public class BarcodeEditor : OverlayControl
     {
         public delegate void OnSaveEventHandler(object sender, BarcodeEventArgs e);
         public delegate void OnHideEventHandler(object sender, BarcodeEventArgs e);
@@ -25,7 +25,6 @@ namespace DradeZa.Controls
         private readonly Button buttonSave = new Button();
         private readonly Button buttonClose = new Button();
         private List<Barcode> barcodes = new List<Barcode>();
-        private Size parentSize;
 
         public BarcodeEditor()
         {
@@ -65,25 +64,6 @@ namespace DradeZa.Controls
             };
             buttonClose.Click += delegate { HideControl(); };
             Controls.AddRange(new Control[] { labelOffering, textBoxBarcode, textBoxQuantifier, buttonAdd, listView, buttonSave, buttonClose });
-        }
-
-        protected override void OnParentChanged(EventArgs e)
-        {
-            base.OnParentChanged(e);
-            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
-            if (Parent != null)
-                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
-        }
-
-        public bool IsVisible
-        {
-            get
-            {
-                bool visible = false;
-                Utils.Invoke(this, delegate { visible = Visible; });
-                return visible;
-            }
-            set { Utils.Invoke(this, delegate { Visible = value; }); }
         }
 
         /// <summary>
@@ -175,13 +155,6 @@ namespace DradeZa.Controls
             listView.SetBounds(4, 74, w, h - 112);
             buttonSave.SetBounds(4, h - 34, w / 2 - 2, 30);
             buttonClose.SetBounds(w / 2 + 6, h - 34, w / 2 - 2, 30);
-        }
-
-        private Size ParentArea()
-        {
-            if (Parent != null)
-                return Parent.ClientSize;
-            return parentSize.IsEmpty ? Size : parentSize;
         }
 
         private void AddRow(Barcode barcode)

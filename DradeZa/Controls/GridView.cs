@@ -9,7 +9,7 @@ namespace DradeZa.Controls
     /// <summary>
     /// Список выбора поверх формы
     /// </summary>
-    public class GridView : UserControl
+    public class GridView : OverlayControl
     {
         public delegate void OnHideEventHandler(object source);
         public delegate void SelectIdHandler(string id);
@@ -25,7 +25,6 @@ namespace DradeZa.Controls
         private SelectIdHandler selectIdHandler;
         private SelectIndexHandler selectIndexHandler;
         private OnCloseHandler onCloseHandler;
-        private Size parentSize;
         private bool isFullSize;
 
         public GridView()
@@ -44,14 +43,6 @@ namespace DradeZa.Controls
             listView.Resize += delegate { SetColumnWidths(); };
             Controls.Add(listView);
             Controls.Add(labelTitle);
-        }
-
-        protected override void OnParentChanged(EventArgs e)
-        {
-            base.OnParentChanged(e);
-            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
-            if (Parent != null)
-                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
         }
 
         public string Title
@@ -192,13 +183,6 @@ namespace DradeZa.Controls
                 if (Visible && isFullSize)
                     Size = ParentArea();
             });
-        }
-
-        private Size ParentArea()
-        {
-            if (Parent != null)
-                return Parent.ClientSize;
-            return parentSize.IsEmpty ? Size : parentSize;
         }
 
         private void Display()

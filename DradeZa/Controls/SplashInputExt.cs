@@ -7,7 +7,7 @@ namespace DradeZa.Controls
     /// <summary>
     /// Всплывающий ввод числа
     /// </summary>
-    public class SplashInputExt : UserControl
+    public class SplashInputExt : OverlayControl
     {
         public delegate void OnCloseHandler(TextBox sender);
 
@@ -19,7 +19,6 @@ namespace DradeZa.Controls
         private readonly TextBox textBox = new TextBox();
         private OnCloseHandler onCloseHandler;
         private ushort descriptionLines;
-        private Size parentSize;
 
         public SplashInputExt()
         {
@@ -36,14 +35,6 @@ namespace DradeZa.Controls
             };
             textBox.KeyDown += textBox_KeyDown;
             Controls.AddRange(new Control[] { textBox, labelDescription, labelTitle });
-        }
-
-        protected override void OnParentChanged(EventArgs e)
-        {
-            base.OnParentChanged(e);
-            // Дескриптор в потоке формы, иначе Mono не маршалирует Utils.Invoke
-            if (Parent != null)
-                Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); };
         }
 
         public string Title
@@ -77,17 +68,6 @@ namespace DradeZa.Controls
         }
 
         public bool IsCloseOnEnter { get; set; }
-
-        public bool IsVisible
-        {
-            get
-            {
-                bool visible = false;
-                Utils.Invoke(this, delegate { visible = Visible; });
-                return visible;
-            }
-            set { Utils.Invoke(this, delegate { Visible = value; }); }
-        }
 
         public string ValAsStr
         {
