@@ -81,14 +81,14 @@ namespace Shipment
         /// <summary>
         /// Обработка события при возникновении обработки данных
         /// </summary>
-        /// <param name="d">Признак обработки данных</param>
-        private void processor_OnDataProcessing(bool d)
+        /// <param name="processing">Признак обработки данных</param>
+        private void processor_OnDataProcessing(bool processing)
         {
             // The background colour is set from a separate thread, so the processing signal (red
             // while busy) never waits on this handler.
             new Thread(delegate ()
             {
-                Utils.SetBackColor(this, d ? Color.Red : backColor);
+                Utils.SetBackColor(this, processing ? Color.Red : backColor);
             }).Start();
         }
 
