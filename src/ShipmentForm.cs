@@ -241,7 +241,7 @@ namespace Shipment
                         // An empty page moves the page counter back, so the next "next page"
                         // request asks for the same page again and does not skip ahead. The
                         // counter never goes below 1.
-                        if ((page = page - 1) < 1)
+                        if (--page < 1)
                             page = 1;
 
                         MessageBox.Show("Нет заданий для отображения");
@@ -275,7 +275,7 @@ namespace Shipment
                 case OperationResult.Succes:
                     if (offerings == null || offerings.Count == 0)
                     {
-                        if ((page = page - 1) < 1)
+                        if (--page < 1)
                             page = 1;
 
                         MessageBox.Show("Нет продуктов для отображения");
@@ -361,7 +361,7 @@ namespace Shipment
                             case Keys.F9:
                                 // Paging back stops at page 1 without asking the server again.
                                 // Tasks are requested 10 per page.
-                                if ((page = page - 1) < 1)
+                                if (--page < 1)
                                     page = 1;
                                 else
                                     processor.GetTasksList(page, 10);
@@ -448,7 +448,7 @@ namespace Shipment
                         {
                             case Keys.Left:
                             case Keys.F9:
-                                if ((page = page - 1) < 1)
+                                if (--page < 1)
                                     page = 1;
                                 else
                                     processor.GetOfferingsList(page);
