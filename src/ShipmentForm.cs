@@ -856,8 +856,7 @@ namespace Shipment
             splashInputExtPlaceCount.SetOnCloseHandler(delegate (TextBox sender)
             {
                 // The typed place count is passed on as it is, with no check on its range.
-                int count = Utils.StrToInt(Utils.GetText(sender));
-                ExecuteShipment(count);
+                ExecuteShipment(Utils.StrToInt(Utils.GetText(sender)));
             });
             splashInputExtPlaceCount.ShowControl();
         }
@@ -1038,7 +1037,7 @@ namespace Shipment
 
                     // Enter moves the product only when both the quantity and the total are filled
                     // in.
-                    if (((textBoxQuantity.Equals(sender) || textBoxTotalQuantity.Equals(sender)) && (!String.IsNullOrEmpty(Utils.GetText(textBoxQuantity)) && !String.IsNullOrEmpty(Utils.GetText(textBoxTotalQuantity)))))
+                    if ((textBoxQuantity.Equals(sender) || textBoxTotalQuantity.Equals(sender)) && !String.IsNullOrEmpty(Utils.GetText(textBoxQuantity)) && !String.IsNullOrEmpty(Utils.GetText(textBoxTotalQuantity)))
                         MoveOfferingToShipmentSlot();
                     break;
 
@@ -1114,8 +1113,7 @@ namespace Shipment
             decimal max = (decimal)(processor.Offering.InTask - processor.Offering.OnShipmentSlot);
             // The total turns red above what is still required. Unlike the move check, the amount
             // on the customer slot is not part of this limit.
-            Color c = total > max ? Color.Red : Color.White;
-            Utils.SetBackColor(textBoxTotalQuantity, c);
+            Utils.SetBackColor(textBoxTotalQuantity, total > max ? Color.Red : Color.White);
 
             if (!(sender as Control).Focused || processor.Offering == null)
                 return;
