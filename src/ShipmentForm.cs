@@ -70,7 +70,7 @@ namespace Shipment
         }
 
         /// <summary>
-        /// Обработка события при возниконовении ошибки в обработчике
+        /// Обработка события при возникновении ошибки в обработчике
         /// </summary>
         /// <param name="message">Текст ошибки</param>
         private void processor_OnError(string message)
@@ -173,7 +173,7 @@ namespace Shipment
         /// <summary>
         /// Обработка события при изменении задания на отгрузку
         /// </summary>
-        /// <param name="storeTask">Объект класса складского здания</param>
+        /// <param name="storeTask">Объект класса складского задания</param>
         /// <param name="resultInfo">Объект с данными результата операции</param>
         private void processor_OnStoreTaskChanged(ShipmentTask storeTask, ResultInfo resultInfo)
         {
