@@ -141,54 +141,54 @@ namespace WarehouseServer
             context.Response.Close();
         }
 
-        object Handle(string method, JObject a, JObject reply)
+        object Handle(string method, JObject args, JObject reply)
         {
             switch (method)
             {
                 case "tasks":
-                    int count = (int)a["count"];
-                    return State.Tasks.Where(t => t.Status != "Closed").Skip(((int)a["page"] - 1) * count).Take(count).Select(TaskView).ToList();
+                    int count = (int)args["count"];
+                    return State.Tasks.Where(t => t.Status != "Closed").Skip(((int)args["page"] - 1) * count).Take(count).Select(TaskView).ToList();
 
                 case "task":
-                    var found = State.Tasks.FirstOrDefault(t => a["id"] != null ? t.ID == (string)a["id"] : t.Number == (string)a["number"]);
+                    var found = State.Tasks.FirstOrDefault(t => args["id"] != null ? t.ID == (string)args["id"] : t.Number == (string)args["number"]);
                     if (found == null)
-                        throw new Refusal("Задание не найдено: " + (a["id"] ?? a["number"]));
+                        throw new Refusal("Задание не найдено: " + (args["id"] ?? args["number"]));
                     return TaskView(found);
 
                 case "nextslot":
-                    var task = FindTask(a);
+                    var task = FindTask(args);
                     var slots = State.Slots.Where(s => task.Lines.Keys.Any(id => task.Need(id) > 0 && Stock(s, id) > 0)).ToList();
                     if (slots.Count == 0)
                         throw new Refusal("Нет ячеек с продуктами задания");
-                    int current = State.Slots.FindIndex(s => s.Code == (string)a["slot"]);
+                    int current = State.Slots.FindIndex(s => s.Code == (string)args["slot"]);
                     return new { Code = (slots.FirstOrDefault(s => State.Slots.IndexOf(s) > current) ?? slots[0]).Code };
 
                 case "basket":
-                    return new { Code = FindTask(a).Basket };
+                    return new { Code = FindTask(args).Basket };
 
                 case "offerings":
-                    task = FindTask(a);
-                    count = (int)a["count"];
-                    return task.Lines.Keys.Skip(((int)a["page"] - 1) * count).Take(count).Select(id => OfferingView(task, FindSlot(a, false), id)).ToList();
+                    task = FindTask(args);
+                    count = (int)args["count"];
+                    return task.Lines.Keys.Skip(((int)args["page"] - 1) * count).Take(count).Select(id => OfferingView(task, FindSlot(args, false), id)).ToList();
 
                 case "offering":
-                    task = FindTask(a);
-                    var product = a["barcode"] != null
-                        ? State.Products.FirstOrDefault(p => p.Barcodes.Any(b => (string)b["Code"] == (string)a["barcode"]))
-                        : State.Products.FirstOrDefault(p => p.ID == (string)a["id"]);
+                    task = FindTask(args);
+                    var product = args["barcode"] != null
+                        ? State.Products.FirstOrDefault(p => p.Barcodes.Any(b => (string)b["Code"] == (string)args["barcode"]))
+                        : State.Products.FirstOrDefault(p => p.ID == (string)args["id"]);
                     if (product == null)
-                        throw new Refusal("Продукт не найден: " + (a["barcode"] ?? a["id"]));
+                        throw new Refusal("Продукт не найден: " + (args["barcode"] ?? args["id"]));
                     if (!task.Lines.ContainsKey(product.ID))
                         throw new Refusal("Продукта нет в задании: " + product.Name);
-                    return OfferingView(task, FindSlot(a, false), product.ID);
+                    return OfferingView(task, FindSlot(args, false), product.ID);
 
                 case "move":
-                    task = FindTask(a);
-                    var slot = FindSlot(a, true);
-                    string pid = (string)a["id"];
-                    decimal quantity = (decimal)a["quantity"];
-                    if ((string)a["basket"] != task.Basket)
-                        throw new Refusal("Корзина не найдена: " + a["basket"]);
+                    task = FindTask(args);
+                    var slot = FindSlot(args, true);
+                    string pid = (string)args["id"];
+                    decimal quantity = (decimal)args["quantity"];
+                    if ((string)args["basket"] != task.Basket)
+                        throw new Refusal("Корзина не найдена: " + args["basket"]);
                     if (!task.Lines.ContainsKey(pid))
                         throw new Refusal("Продукта нет в задании");
                     if (quantity <= 0 || quantity > task.Need(pid))
@@ -203,22 +203,22 @@ namespace WarehouseServer
                     return TaskView(task);
 
                 case "amount":
-                    task = FindTask(a);
+                    task = FindTask(args);
                     return task.InBasket.Sum(l => l.Value * State.Products.First(p => p.ID == l.Key).Price);
 
                 case "ship":
-                    task = FindTask(a);
+                    task = FindTask(args);
                     if (task.Status == "Closed")
                         throw new Refusal("Задание уже закрыто");
-                    task.Places = (int)a["places"];
+                    task.Places = (int)args["places"];
                     task.Status = "Closed";
                     return TaskView(task);
 
                 case "barcodes":
-                    product = State.Products.FirstOrDefault(p => p.ID == (string)a["id"]);
+                    product = State.Products.FirstOrDefault(p => p.ID == (string)args["id"]);
                     if (product == null)
-                        throw new Refusal("Продукт не найден: " + a["id"]);
-                    var barcodes = ((JArray)a["barcodes"]).Cast<JObject>().ToList();
+                        throw new Refusal("Продукт не найден: " + args["id"]);
+                    var barcodes = ((JArray)args["barcodes"]).Cast<JObject>().ToList();
                     foreach (var b in barcodes.Where(b => string.IsNullOrEmpty((string)b["ID"])))
                         b["ID"] = (++lastBarcodeID).ToString();
                     product.Barcodes = barcodes;
@@ -230,17 +230,17 @@ namespace WarehouseServer
             throw new Refusal("Неизвестный метод: " + method);
         }
 
-        StoreTask FindTask(JObject a)
+        StoreTask FindTask(JObject args)
         {
-            var task = State.Tasks.FirstOrDefault(t => t.ID == (string)a["task"]);
+            var task = State.Tasks.FirstOrDefault(t => t.ID == (string)args["task"]);
             if (task == null)
                 throw new Refusal("Задание не найдено");
             return task;
         }
 
-        Slot FindSlot(JObject a, bool required)
+        Slot FindSlot(JObject args, bool required)
         {
-            var slot = State.Slots.FirstOrDefault(s => s.Code == (string)a["slot"]);
+            var slot = State.Slots.FirstOrDefault(s => s.Code == (string)args["slot"]);
             if (slot == null && required)
                 throw new Refusal("Ячейка подготовки не найдена");
             return slot;
