@@ -84,12 +84,12 @@ namespace Shipment
         /// <param name="processing">Признак обработки данных</param>
         private void processor_OnDataProcessing(bool processing)
         {
-            // The background colour is set from a separate thread, so the processing signal (red
-            // while busy) never waits on this handler.
-            new Thread(delegate ()
+            // The background colour is posted to the form's thread, so the processing signal (red
+            // while busy) never waits on this handler and the colours apply in the order signalled.
+            BeginInvoke(new MethodInvoker(delegate ()
             {
                 Utils.SetBackColor(this, processing ? Color.Red : backColor);
-            }).Start();
+            }));
         }
 
         #region [Обработка событий сканера]
